@@ -101,6 +101,7 @@ namespace dCamera
 			(Application.Current as App).ndelay = (int)(delaybox.SelectedItem);
 			(Application.Current as App).iflash = (int)(flashbox.SelectedIndex);
             (Application.Current as App).bbeep = (bool)beepbox.IsChecked;
+            (Application.Current as App).boveride = (bool)cbutton.IsChecked;
             (Application.Current as App).resn = (int)(resbox.SelectedIndex);
 			for (int n = 0; n < 6; ++n)
 			{
