@@ -49,10 +49,11 @@ namespace System.Windows
                     continue;
                 EventInfo handler = target.GetType().GetEvent(name);
                 PropertyInfo property = target.GetType().GetProperty(name);
+                object value = property != null && property.CanWrite ? Parse(attribute.Value, property.PropertyType) : null;
                 if (handler != null)
                     handler.AddEventHandler(target, Delegate.CreateDelegate(handler.EventHandlerType, component, attribute.Value));
-                else if (property != null && property.CanWrite && Parse(attribute.Value, property.PropertyType) != null)
-                    property.SetValue(target, Parse(attribute.Value, property.PropertyType));
+                else if (value != null)
+                    property.SetValue(target, value);
             }
             foreach (XElement child in element.Elements())
             {
