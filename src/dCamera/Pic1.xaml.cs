@@ -73,7 +73,8 @@ namespace dCamera
                                 }
  
 
-                                getpic(iselect);
+                                if (btim)
+                                    getpic(iselect);
 
                             }); // end of dispatch
 
@@ -119,6 +120,7 @@ namespace dCamera
                 if (imax < 1)
                 {
                     NavigationService.GoBack();
+                    return;
                 }
                 iselect = imax - 1;
                 npics = (Application.Current as App).npics;
@@ -158,6 +160,7 @@ namespace dCamera
             if (btim == true)
             {
                 tim.Dispose();
+                btim = false;
             }
 
             // save the images to the camera roll
