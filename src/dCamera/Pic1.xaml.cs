@@ -336,7 +336,7 @@ namespace dCamera
                         (Application.Current as App).img[iselect].Dispose();
                         (Application.Current as App).img[iselect] = null;
                         iselect--;
-                        (Application.Current as App).npics--;
+                        npics--;
                     }
                     catch
                     {
@@ -344,7 +344,7 @@ namespace dCamera
                     }
                 }
 
-                if ((Application.Current as App).npics < 1)
+                if (npics < 1)
                 {
                     NavigationService.GoBack();
                     return;

@@ -102,7 +102,7 @@ namespace dCamera.Tests
         public void DeleteAsksKeepsOnCancelAndReturnsWhenNoneIsLeft()
         {
             string output = phone.Run("select repbox 2", "tap startbutton", "shutter", "hold image1", "cancel", "show",
-                "hold image1", "ok", "show", "hold image1", "ok", "show");
+                "hold image1", "ok", "show", "hold image1", "ok", "show", "home");
 
             string[] shows = output.Split("page ");
             Assert.Equal(3, Count(output, "message Camera-timer: Delete this picture?"));
@@ -110,6 +110,7 @@ namespace dCamera.Tests
             Assert.Contains("image1: width 533 source 640x480", shows[2]);
             Assert.StartsWith("MainPage", shows[3]);
             Assert.False(File.Exists(phone.CameraRoll("0.jpg")));
+            Assert.Contains("repbox: 2 of", phone.Run("show"));
         }
 
         [Fact]
