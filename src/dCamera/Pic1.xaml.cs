@@ -188,7 +188,7 @@ namespace dCamera
                 }
                 catch
                 {
-
+                    MessageBox.Show("A picture could not be saved to the Camera Roll", "Camera-timer", MessageBoxButton.OK);
                 }
             }
             mLibrary.Dispose();

@@ -123,6 +123,9 @@ namespace dCamera.Tests
             Assert.Equal(File.ReadAllBytes(Frame("frame2.jpg")), File.ReadAllBytes(phone.CameraRoll("1.jpg")));
             Assert.Equal(File.ReadAllBytes(Frame("frame1.jpg")), File.ReadAllBytes(phone.CameraRoll("2.jpg")));
             Assert.Equal(4, Directory.GetFiles(phone.CameraRoll("")).Length);
+
+            Directory.CreateDirectory(phone.CameraRoll("4.jpg"));
+            Assert.Contains("message Camera-timer: A picture could not be saved to the Camera Roll", phone.Run("tap startbutton", "shutter", "back", "ok"));
         }
 
         [Fact]
