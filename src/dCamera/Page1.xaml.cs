@@ -233,7 +233,11 @@ namespace dCamera
                 }
             cam.Focus();
             }
-            catch { }
+            catch
+            {
+                if (camarmed)
+                    cam.CaptureImage();
+            }
         }
  
         private void cam_AutoFocusCompleted(object sender, CameraOperationCompletedEventArgs e)
