@@ -59,10 +59,10 @@ namespace dCamera
             (Application.Current as App).bnewpics = false;
             (Application.Current as App).npics = (int)(repbox.SelectedItem);
 			(Application.Current as App).ndelay = (int)(delaybox.SelectedItem);
-			(Application.Current as App).iflash = (int)(flashbox.SelectedIndex);
+			(Application.Current as App).iflash = flashbox.SelectedIndex;
             (Application.Current as App).bbeep = (bool)beepbox.IsChecked;
             (Application.Current as App).boveride = (bool)cbutton.IsChecked;
-            (Application.Current as App).resn = (int)(resbox.SelectedIndex);
+            (Application.Current as App).resn = resbox.SelectedIndex;
             (Application.Current as App).bloaded = true;
 
 			NavigationService.Navigate(new Uri("/Page1.xaml", UriKind.Relative));
@@ -99,10 +99,10 @@ namespace dCamera
             (Application.Current as App).bnewpics = false;
             (Application.Current as App).npics = (int)(repbox.SelectedItem);
 			(Application.Current as App).ndelay = (int)(delaybox.SelectedItem);
-			(Application.Current as App).iflash = (int)(flashbox.SelectedIndex);
+			(Application.Current as App).iflash = flashbox.SelectedIndex;
             (Application.Current as App).bbeep = (bool)beepbox.IsChecked;
             (Application.Current as App).boveride = (bool)cbutton.IsChecked;
-            (Application.Current as App).resn = (int)(resbox.SelectedIndex);
+            (Application.Current as App).resn = resbox.SelectedIndex;
 			for (int n = 0; n < 6; ++n)
 			{
 				if ((Application.Current as App).img[n] != null)

@@ -152,7 +152,7 @@ namespace dCamera
             {
                 IEnumerable<Size> res = cam.AvailableResolutions;
                 int ni = Enumerable.Count(res);
-                Size s = (Size)cam.Resolution;
+                Size s = cam.Resolution;
                 int iu = ni -1;
 
                 int wid = 4096;
