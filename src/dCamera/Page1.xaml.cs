@@ -151,7 +151,7 @@ namespace dCamera
             if (e.Succeeded)
             {
                 IEnumerable<Size> res = cam.AvailableResolutions;
-                int ni = Enumerable.Count(res);
+                int ni = res.Count();
                 Size s = cam.Resolution;
                 int iu = ni -1;
 
@@ -176,7 +176,7 @@ namespace dCamera
 
                 for (int i = 0; i < ni; i++)
                 {
-                    s = Enumerable.ElementAt(res, i);
+                    s = res.ElementAt(i);
                     if (s.Width > wid)
                     {
                         iu = i - 1;
@@ -186,7 +186,7 @@ namespace dCamera
 
                 if (iu > 0)
                 {
-                    s = Enumerable.ElementAt(res, iu);
+                    s = res.ElementAt(iu);
                     cam.Resolution = s;
                 }
                 camcancel = false;
@@ -249,7 +249,7 @@ namespace dCamera
                 
                 if (bburp == true)
                 {
-                    base.Dispatcher.BeginInvoke(() => { (Application.Current as App).beeper(2); });
+                    Dispatcher.BeginInvoke(() => { (Application.Current as App).beeper(2); });
                 }
                 try
                 {
@@ -304,7 +304,7 @@ namespace dCamera
             catch
             {
                 camcancel = true;
-                base.Dispatcher.BeginInvoke(() => { return;});
+                Dispatcher.BeginInvoke(() => { return;});
             }
 
         }
