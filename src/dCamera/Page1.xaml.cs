@@ -4,16 +4,12 @@ using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
-using System.Windows.Media.Animation;
 using Microsoft.Devices;
 using Microsoft.Phone.Controls;
 using Microsoft.Xna.Framework.Media;
 using System.Windows.Navigation;
-using Microsoft.Xna.Framework.GamerServices;
 using System.IO;
 using System.Windows.Resources;
 

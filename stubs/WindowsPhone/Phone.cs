@@ -159,13 +159,6 @@ namespace Microsoft.Phone.Shell
     }
 }
 
-namespace Microsoft.Phone.Tasks
-{
-    public class CameraCaptureTask
-    {
-    }
-}
-
 namespace Microsoft.Phone
 {
     internal static class PhoneStorage

@@ -441,24 +441,3 @@ namespace System.Windows.Interop
         public bool EnableFrameRateCounter { get; set; }
     }
 }
-
-namespace System.Windows.Ink
-{
-    public class Stroke
-    {
-    }
-}
-
-namespace System.Windows.Documents
-{
-    public class Run
-    {
-    }
-}
-
-namespace System.Windows.Media.Animation
-{
-    public class Storyboard
-    {
-    }
-}

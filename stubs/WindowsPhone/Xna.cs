@@ -142,10 +142,3 @@ namespace Microsoft.Xna.Framework.Input.Touch
         }
     }
 }
-
-namespace Microsoft.Xna.Framework.GamerServices
-{
-    public static class Guide
-    {
-    }
-}
