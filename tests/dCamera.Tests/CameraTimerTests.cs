@@ -6,8 +6,8 @@ using Xunit;
 
 namespace dCamera.Tests
 {
-    // Each job of the app, as a person does it on the phone host.
-    public class JobsTests
+    // Each use of the app, as a person makes it on the phone host.
+    public class CameraTimerTests
     {
         readonly Phone phone = new Phone();
 
