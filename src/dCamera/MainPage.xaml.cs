@@ -48,7 +48,7 @@ namespace dCamera
 			GC.SuppressFinalize(this);
 		}
 		#endregion
-		protected virtual void Dispose(bool bt)
+		protected virtual void Dispose(bool disposing)
 		{
 		}
 
